@@ -257,7 +257,7 @@ namespace LiquidNotify
 					rtf = rtf.Replace(@"\b \cf", @"\b\cf");
 
 					// Convert line breaks to RTF paragraphs
-					rtf = rtf.Replace("\n", @"\par\r\n");
+					rtf = rtf.Replace("\n", @"\par" + "\r\n");
 					rtf = rtf.Replace("\r", "");
 
 
@@ -356,7 +356,7 @@ namespace LiquidNotify
 							if (p.IndexOf('#') != -1)
 							{
 
-								String race = p.Substring(p.IndexOf('#') + 4);
+								String race = p.Substring(p.IndexOf('#') + 1);
 								// Colour code the races
 								if (race == "P")
 									item.ForeColor = Color.Green;
@@ -403,11 +403,11 @@ namespace LiquidNotify
 				if (SelectedItem.Date.Ticks-DateTime.Now.Ticks > 0)
 				{
 					System.TimeSpan span = new TimeSpan(SelectedItem.Date.Ticks-DateTime.Now.Ticks);
-					// Over 24 hours shows days rounded up plus the hour component, e.g. 1 day 3
-					// hours shows "2 days, 3 hours".
+					// Over 24 hours shows the whole days plus the hour component, e.g. 1 day 3
+					// hours shows "1 days, 3 hours".
 					if (span.TotalHours > 24)
 					{
-						labelRemaining.Text = "This event occurs in " + Math.Ceiling(span.TotalDays) + " days, " + span.Hours + " hours.";
+						labelRemaining.Text = "This event occurs in " + span.Days + " days, " + span.Hours + " hours.";
 					}
 					else
 					{
