@@ -308,7 +308,7 @@ namespace LiquidNotify
 			this.MinimizeBox = false;
 			this.Name = "frmSettings";
 			this.ShowInTaskbar = false;
-			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
+			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
 			this.Text = "Settings";
 			((System.ComponentModel.ISupportInitialize)(this.numMinutesOne)).EndInit();
 			((System.ComponentModel.ISupportInitialize)(this.numMinutesTwo)).EndInit();
