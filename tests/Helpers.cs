@@ -17,6 +17,8 @@ using LiquidNotify;
 static class Ui
 {
 	const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+	// Nothing listens there, so a download fails at once
+	public static readonly IWebProxy ClosedProxy = new WebProxy("http://127.0.0.1:9");
 
 	static Ui()
 	{
@@ -24,7 +26,7 @@ static class Ui
 		string home = Path.Combine(Path.GetTempPath(), "liquidnotify-tests-" + Guid.NewGuid());
 		Environment.SetEnvironmentVariable("HOME", home);
 		Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(home, ".config"));
-		WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:9");
+		WebRequest.DefaultWebProxy = ClosedProxy;
 	}
 
 	public static string DataFile(string name)
@@ -165,6 +167,6 @@ sealed class Feed : IDisposable
 	public void Dispose()
 	{
 		listener.Stop();
-		WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:9");
+		WebRequest.DefaultWebProxy = Ui.ClosedProxy;
 	}
 }
