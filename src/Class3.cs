@@ -49,11 +49,12 @@ namespace LiquidNotify
             Name = name;
 
             // If the date string fails to parse, TryParse leaves Date as DateTime.MinValue and no
-            // error is raised.
-            DateTime.TryParse(date, out Date);
+            // error is raised; the shift below is then skipped, as it would fall out of range.
+            bool parsed = DateTime.TryParse(date, out Date);
             // The fixed nine-hour shift happens before ToLocalTime; swapping the order changes the
             // result, because ToLocalTime treats an unspecified kind as UTC.
-            Date = Date.AddHours(-9);
+            if (parsed)
+                Date = Date.AddHours(-9);
             Date = Date.ToLocalTime();
 
             Description = description.Trim();

@@ -251,8 +251,8 @@ namespace LiquidNotify
 					rtf = rtf.Replace("[i]", @"\i ");
 					rtf = rtf.Replace("[/i]", @"\i0 ");
 
-					rtf = rtf.Replace("[u]", @"\b ");
-					rtf = rtf.Replace("[/u]", @"\b0 ");
+					rtf = rtf.Replace("[u]", @"\ul ");
+					rtf = rtf.Replace("[/u]", @"\ulnone ");
 					// Avoids a stray space when a bold tag is directly followed by a colour tag.
 					rtf = rtf.Replace(@"\b \cf", @"\b\cf");
 
@@ -565,15 +565,21 @@ namespace LiquidNotify
 					StreamReader sR = new StreamReader(response.GetResponseStream());
 					StreamWriter sW = new StreamWriter(calendar);
 
-					while (!sR.EndOfStream)
+					try
 					{
-						int iRead;
-						iRead = sR.Read(cCharBuffer, 0, cCharBuffer.Length);
-						sW.Write(cCharBuffer, 0, iRead);
+						while (!sR.EndOfStream)
+						{
+							int iRead;
+							iRead = sR.Read(cCharBuffer, 0, cCharBuffer.Length);
+							sW.Write(cCharBuffer, 0, iRead);
 
+						}
 					}
-					sR.Close();
-					sW.Close();
+					finally
+					{
+						sR.Close();
+						sW.Close();
+					}
 
 					// The ETag is stored only after the file is fully written, so a failed
 					// download does not suppress the next one.
@@ -731,6 +737,7 @@ namespace LiquidNotify
 				} // End ArrayList lock block
 
 				// Trim all non-verified events
+				lock(this)
 				for (int i = 0; i < LiquidEvents.Count; i++)
 				{
 					if (!((LiquidEvent)LiquidEvents[i]).Verified)
@@ -771,6 +778,7 @@ namespace LiquidNotify
 
 			comboEvents.Items.Clear();
 
+			lock(this)
 			foreach (LiquidEvent i in LiquidEvents)
 			{
 				// Compares day-of-year and year so only events on the selected calendar day are
@@ -1134,6 +1142,7 @@ namespace LiquidNotify
 
 					// Build the "coming soon" list
 					comingSoon.Clear();	
+					lock(this)
 					foreach (LiquidEvent i in Form1.LiquidEvents)
 					{
 						if (!i.Notify)

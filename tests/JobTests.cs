@@ -114,7 +114,8 @@ public class JobTests
 		using (Feed feed = new Feed(Ui.CalendarXml(
 			Ui.FeedEvent(5, DateTime.UtcNow.AddDays(-10), "Past final", "Past"),
 			Ui.FeedEvent(7, soon, "New name", "Known"),
-			Ui.FeedEvent(8, soon.AddHours(2), "Grand final", "GF", "Tournament", "[b]Best of 7[/b]"))))
+			Ui.FeedEvent(8, soon.AddHours(2), "Grand final", "GF", "Tournament", "[b]Best of 7[/b]"),
+			"<month num=\"1\" year=\"2027\"><day num=\"15\"><event minute=\"0\"><title>No hour yet</title><event-id>6</event-id></event></day></month>")))
 		{
 			Ui.Call(form, "backgroundWorker1_DoWork", null, null);
 
@@ -122,7 +123,7 @@ public class JobTests
 			Assert.Equal(feed.ETag, Form1.LiquidSettings.lastEtag);
 			Assert.Equal(feed.Body, File.ReadAllText(Ui.DataFile("calendar.xml")));
 			LiquidEvent[] events = Form1.LiquidEvents.Cast<LiquidEvent>().ToArray();
-			Assert.Equal(new[] { 7, 5, 8 }, events.Select(e => e.EventID));
+			Assert.Equal(new[] { 7, 5, 8, 6 }, events.Select(e => e.EventID));
 			Assert.Same(known, events[0]);
 			Assert.Equal(new object[] { "New name", "Known", true, true }, new object[] { known.Name, known.ShortTitle, known.Notify, known.Notified[1] });
 			Assert.Equal(new[] { true, true, true }, events[1].Notified);
