@@ -194,9 +194,8 @@ namespace LiquidNotify
 				return "\\cf0 ";
 			}
 		}
-		private void 
 		// This reloads information on the visible event
-		RefreshVisibleInformation()
+		private void RefreshVisibleInformation()
 		{
 			// Invoke ourselves on the main thread
 			if (InvokeRequired)
@@ -440,9 +439,8 @@ namespace LiquidNotify
 		
 		}
 
-		private 
-			// If any upcoming events match the auto-notify strings - enable the notify flag
-		void ApplyNotifyTags()
+		// If any upcoming events match the auto-notify strings - enable the notify flag
+		private void ApplyNotifyTags()
 		{
 			// Locks the form because the download worker edits LiquidEvents under the same lock.
 			lock(this)
@@ -471,12 +469,11 @@ namespace LiquidNotify
 			}
 		}
 		
-		private 
-			// This method handles updating the events array, 
-			// and updating the UI if any changes occur.
-			// Since the Settings object is modal,
-			// this method is called after it closes.
-		void UpdateNotifySettings()
+		// This method handles updating the events array, 
+		// and updating the UI if any changes occur.
+		// Since the Settings object is modal,
+		// this method is called after it closes.
+		private void UpdateNotifySettings()
 		{
 			// An empty ETag forces a re-download
 			if (LiquidSettings.lastEtag == "")
@@ -759,12 +756,11 @@ namespace LiquidNotify
 			backgroundEventMonitor.RunWorkerAsync();
 		}
 		
-		private void 
-			// This method will update the comboBox1 based on
-			// the selected day on the calendar.
-			// Also updates the label, depending on day
-			// Also this filters the matching days
-		UpdateComboBox()
+		// This method will update the comboBox1 based on
+		// the selected day on the calendar.
+		// Also updates the label, depending on day
+		// Also this filters the matching days
+		private void UpdateComboBox()
 		{
 			// Invoke ourselves on the main thread
 			if (comboEvents.InvokeRequired)
@@ -980,9 +976,8 @@ namespace LiquidNotify
 			i.Notify = checkNotify.Checked;
 		}
 		
-		private void 
 		// This method pops up a MessageBox and restores taskbar state afterwards
-		ShowMessageBox(string MessageText)
+		private void ShowMessageBox(string MessageText)
 		{
 			bool showInTaskbar = ShowInTaskbar;
 			// The message box is owned by this form and is hidden while the form has no taskbar
@@ -996,10 +991,9 @@ namespace LiquidNotify
 			ShowInTaskbar = showInTaskbar;
 		}
 
-		private void 
-			// This method handles notifications
-			// It requires an arraylist of LiquidEvents
-		RunNotify(ArrayList list)
+		// This method handles notifications
+		// It requires an arraylist of LiquidEvents
+		private void RunNotify(ArrayList list)
 		{
 			SoundPlayer sp = null;
 			String TrayNotifyTitle = "";
