@@ -756,7 +756,7 @@ namespace LiquidNotify
 			backgroundEventMonitor.RunWorkerAsync();
 		}
 		
-		// This method will update the comboBox1 based on
+		// This method will update comboEvents based on
 		// the selected day on the calendar.
 		// Also updates the label, depending on day
 		// Also this filters the matching days
@@ -819,12 +819,12 @@ namespace LiquidNotify
 			RefreshVisibleInformation();
 		}
 
-		private void monthCalendar1_DateChanged(object sender, System.Windows.Forms.DateRangeEventArgs ev)
+		private void monthCalendar_DateChanged(object sender, System.Windows.Forms.DateRangeEventArgs ev)
 		{
 			UpdateComboBox();
 		}
 
-		private void comboBox1_SelectedIndexChanged(object sender, System.EventArgs e)
+		private void comboEvents_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
 			// We could call this method when the combobox is empty
 			if (this.comboEvents.SelectedItem == null)
@@ -916,7 +916,7 @@ namespace LiquidNotify
 				lnMutex.Close();
 			}
 		}
-		private void button1_Click(object sender, System.EventArgs e)
+		private void btnExit_Click(object sender, System.EventArgs e)
 		{
 			Close();
 		}
@@ -966,7 +966,7 @@ namespace LiquidNotify
 			restoreWindow();
 		}
 
-		private void checkBox1_CheckedChanged(object sender, System.EventArgs e)
+		private void checkNotify_CheckedChanged(object sender, System.EventArgs e)
 		{//Update user-notification settings
 			LiquidEvent i = (LiquidEvent)comboEvents.SelectedItem;
 
@@ -1226,7 +1226,7 @@ namespace LiquidNotify
 			Process.Start("http://teamliquid.net/");
 		}
 		
-		private void richTextBox1_LinkClicked(object sender, LinkClickedEventArgs e)
+		private void richTextDescription_LinkClicked(object sender, LinkClickedEventArgs e)
 		{
 			// Only open web and mail links from the downloaded description
 			Uri uri;
@@ -1238,12 +1238,12 @@ namespace LiquidNotify
 				Process.Start(uri.AbsoluteUri);
 		}
 
-		private void groupBox1_Enter(object sender, System.EventArgs e)
+		private void groupEvent_Enter(object sender, System.EventArgs e)
 		{
 			comboEvents.Focus();
 		}
 
-		private void groupBox2_Enter(object sender, System.EventArgs e)
+		private void groupDate_Enter(object sender, System.EventArgs e)
 		{
 			monthCalendar.Focus();
 		}
@@ -1265,9 +1265,9 @@ namespace LiquidNotify
 		private System.Windows.Forms.CheckBox checkNotify;
 		private System.Windows.Forms.Label labelRemaining;
 		private System.Windows.Forms.RichTextBox richTextDescription;
-		private System.Windows.Forms.Button button1;
+		private System.Windows.Forms.Button btnExit;
 		private System.Windows.Forms.Button btnSettings;
-		private System.Windows.Forms.GroupBox groupBox2;
+		private System.Windows.Forms.GroupBox groupDate;
 		private System.Windows.Forms.MonthCalendar monthCalendar;
 		public System.ComponentModel.BackgroundWorker backgroundHTTPUpdater;
 		private System.ComponentModel.BackgroundWorker backgroundEventMonitor;
@@ -1324,15 +1324,15 @@ namespace LiquidNotify
 			this.contextMenuStrip = new System.Windows.Forms.ContextMenuStrip(this.components);
 			this.comboEvents = new System.Windows.Forms.ComboBox();
 			this.checkNotify = new System.Windows.Forms.CheckBox();
-			this.button1 = new System.Windows.Forms.Button();
+			this.btnExit = new System.Windows.Forms.Button();
 			this.btnSettings = new System.Windows.Forms.Button();
-			this.groupBox2 = new System.Windows.Forms.GroupBox();
+			this.groupDate = new System.Windows.Forms.GroupBox();
 			this.linkLabel1 = new System.Windows.Forms.LinkLabel();
 			this.monthCalendar = new System.Windows.Forms.MonthCalendar();
 			this.backgroundHTTPUpdater = new System.ComponentModel.BackgroundWorker();
 			this.backgroundEventMonitor = new System.ComponentModel.BackgroundWorker();
 			this.groupEvent.SuspendLayout();
-			this.groupBox2.SuspendLayout();
+			this.groupDate.SuspendLayout();
 			this.SuspendLayout();
 			// 
 			// notifyIcon1
@@ -1357,7 +1357,7 @@ namespace LiquidNotify
 			this.groupEvent.TabIndex = 3;
 			this.groupEvent.TabStop = false;
 			this.groupEvent.Text = "&Events";
-			this.groupEvent.Enter += new System.EventHandler(this.groupBox1_Enter);
+			this.groupEvent.Enter += new System.EventHandler(this.groupEvent_Enter);
 			// 
 			// labelRemaining
 			// 
@@ -1384,7 +1384,7 @@ namespace LiquidNotify
 			this.richTextDescription.Size = new System.Drawing.Size(218, 132);
 			this.richTextDescription.TabIndex = 5;
 			this.richTextDescription.Text = "";
-			this.richTextDescription.LinkClicked += new System.Windows.Forms.LinkClickedEventHandler(this.richTextBox1_LinkClicked);
+			this.richTextDescription.LinkClicked += new System.Windows.Forms.LinkClickedEventHandler(this.richTextDescription_LinkClicked);
 			// 
 			// contextMenuStrip
 			// 
@@ -1403,7 +1403,7 @@ namespace LiquidNotify
 			this.comboEvents.Name = "comboEvents";
 			this.comboEvents.Size = new System.Drawing.Size(219, 21);
 			this.comboEvents.TabIndex = 4;
-			this.comboEvents.SelectedIndexChanged += new System.EventHandler(this.comboBox1_SelectedIndexChanged);
+			this.comboEvents.SelectedIndexChanged += new System.EventHandler(this.comboEvents_SelectedIndexChanged);
 			// 
 			// checkNotify
 			// 
@@ -1416,19 +1416,19 @@ namespace LiquidNotify
 			this.checkNotify.TabIndex = 6;
 			this.checkNotify.Text = "&Notify me about this event";
 			this.checkNotify.UseVisualStyleBackColor = true;
-			this.checkNotify.CheckedChanged += new System.EventHandler(this.checkBox1_CheckedChanged);
+			this.checkNotify.CheckedChanged += new System.EventHandler(this.checkNotify_CheckedChanged);
 			// 
-			// button1
+			// btnExit
 			// 
-			this.button1.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
-			this.button1.Location = new System.Drawing.Point(177, 224);
-			this.button1.MinimumSize = new System.Drawing.Size(75, 23);
-			this.button1.Name = "button1";
-			this.button1.Size = new System.Drawing.Size(75, 23);
-			this.button1.TabIndex = 8;
-			this.button1.Text = "E&xit";
-			this.button1.UseVisualStyleBackColor = true;
-			this.button1.Click += new System.EventHandler(this.button1_Click);
+			this.btnExit.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+			this.btnExit.Location = new System.Drawing.Point(177, 224);
+			this.btnExit.MinimumSize = new System.Drawing.Size(75, 23);
+			this.btnExit.Name = "btnExit";
+			this.btnExit.Size = new System.Drawing.Size(75, 23);
+			this.btnExit.TabIndex = 8;
+			this.btnExit.Text = "E&xit";
+			this.btnExit.UseVisualStyleBackColor = true;
+			this.btnExit.Click += new System.EventHandler(this.btnExit_Click);
 			// 
 			// btnSettings
 			// 
@@ -1441,17 +1441,17 @@ namespace LiquidNotify
 			this.btnSettings.UseVisualStyleBackColor = true;
 			this.btnSettings.Click += new System.EventHandler(this.btnSettings_Click);
 			// 
-			// groupBox2
+			// groupDate
 			// 
-			this.groupBox2.Controls.Add(this.linkLabel1);
-			this.groupBox2.Controls.Add(this.monthCalendar);
-			this.groupBox2.Location = new System.Drawing.Point(12, 18);
-			this.groupBox2.Name = "groupBox2";
-			this.groupBox2.Size = new System.Drawing.Size(240, 202);
-			this.groupBox2.TabIndex = 1;
-			this.groupBox2.TabStop = false;
-			this.groupBox2.Text = "&Date";
-			this.groupBox2.Enter += new System.EventHandler(this.groupBox2_Enter);
+			this.groupDate.Controls.Add(this.linkLabel1);
+			this.groupDate.Controls.Add(this.monthCalendar);
+			this.groupDate.Location = new System.Drawing.Point(12, 18);
+			this.groupDate.Name = "groupDate";
+			this.groupDate.Size = new System.Drawing.Size(240, 202);
+			this.groupDate.TabIndex = 1;
+			this.groupDate.TabStop = false;
+			this.groupDate.Text = "&Date";
+			this.groupDate.Enter += new System.EventHandler(this.groupDate_Enter);
 			// 
 			// linkLabel1
 			// 
@@ -1472,7 +1472,7 @@ namespace LiquidNotify
 			this.monthCalendar.MaxSelectionCount = 1;
 			this.monthCalendar.Name = "monthCalendar";
 			this.monthCalendar.TabIndex = 2;
-			this.monthCalendar.DateChanged += new System.Windows.Forms.DateRangeEventHandler(this.monthCalendar1_DateChanged);
+			this.monthCalendar.DateChanged += new System.Windows.Forms.DateRangeEventHandler(this.monthCalendar_DateChanged);
 			// 
 			// backgroundHTTPUpdater
 			// 
@@ -1487,10 +1487,10 @@ namespace LiquidNotify
 			this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
 			this.ClientSize = new System.Drawing.Size(505, 259);
-			this.Controls.Add(this.groupBox2);
+			this.Controls.Add(this.groupDate);
 			this.Controls.Add(this.btnSettings);
 			this.Controls.Add(this.groupEvent);
-			this.Controls.Add(this.button1);
+			this.Controls.Add(this.btnExit);
 			this.DoubleBuffered = true;
 			this.MinimumSize = new System.Drawing.Size(521, 297);
 			this.Name = "Form1";
@@ -1500,8 +1500,8 @@ namespace LiquidNotify
 			this.Resize += new System.EventHandler(this.Form1_Resize);
 			this.groupEvent.ResumeLayout(false);
 			this.groupEvent.PerformLayout();
-			this.groupBox2.ResumeLayout(false);
-			this.groupBox2.PerformLayout();
+			this.groupDate.ResumeLayout(false);
+			this.groupDate.PerformLayout();
 			this.ResumeLayout(false);
 
 		}

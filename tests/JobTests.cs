@@ -67,7 +67,7 @@ public class JobTests
 			Assert.Equal(new Point(30, 40), form.Location);
 			Assert.Equal(new[] { upcoming.Date.Date }, Ui.Get<MonthCalendar>(form, "monthCalendar").BoldedDates.Select(d => d.Date));
 			Assert.Equal("&Events (1)", Ui.Get<GroupBox>(form, "groupEvent").Text);
-			Ui.Call(form, "button1_Click", form, EventArgs.Empty);
+			Ui.Call(form, "btnExit_Click", form, EventArgs.Empty);
 		});
 		Assert.True(main.Join(10000));
 	}
@@ -83,7 +83,7 @@ public class JobTests
 			Form1.LiquidEvents.Add(Ui.Event(3, DateTime.Now.AddDays(1), "Kept"));
 			Form1.AutoNotifyStrings.Add("final");
 			form.Size = new Size(600, 400);
-			Ui.Call(form, "button1_Click", form, EventArgs.Empty);
+			Ui.Call(form, "btnExit_Click", form, EventArgs.Empty);
 		});
 		Assert.True(main.Join(10000));
 
@@ -187,10 +187,10 @@ public class JobTests
 	{
 		Form1 form = Ui.NewForm();
 		foreach (string link in new[] { "file:///etc/passwd", "javascript:alert(1)", "ftp://example.com/" })
-			Ui.Call(form, "richTextBox1_LinkClicked", form, new LinkClickedEventArgs(link));
+			Ui.Call(form, "richTextDescription_LinkClicked", form, new LinkClickedEventArgs(link));
 		// Mono hands no address to a browser here: the attempt itself shows the link is opened
 		foreach (string link in new[] { "http://example.com/a", "mailto:a@example.com", "www.example.com" })
-			Assert.Throws<Win32Exception>(() => Ui.Call(form, "richTextBox1_LinkClicked", form, new LinkClickedEventArgs(link)));
+			Assert.Throws<Win32Exception>(() => Ui.Call(form, "richTextDescription_LinkClicked", form, new LinkClickedEventArgs(link)));
 	}
 
 	[Fact]
