@@ -200,8 +200,7 @@ namespace LiquidNotify
 			// Invoke ourselves on the main thread
 			if (InvokeRequired)
 			{
-				UpdateCallback UpdateCB = new UpdateCallback(RefreshVisibleInformation);
-				Invoke(UpdateCB, new object[]{} );
+				Invoke(new UpdateCallback(RefreshVisibleInformation));
 				return;
 			}
 
@@ -510,8 +509,7 @@ namespace LiquidNotify
 			// Invoke ourselves on the main thread
 			if (monthCalendar.InvokeRequired)
 			{
-				UpdateCallback UpdateCB = new UpdateCallback(UpdateCalendar);
-				Invoke(UpdateCB, new object[]{} );
+				Invoke(new UpdateCallback(UpdateCalendar));
 				return;
 			}
 
@@ -566,8 +564,7 @@ namespace LiquidNotify
 					{
 						while (!sR.EndOfStream)
 						{
-							int iRead;
-							iRead = sR.Read(cCharBuffer, 0, cCharBuffer.Length);
+							int iRead = sR.Read(cCharBuffer, 0, cCharBuffer.Length);
 							sW.Write(cCharBuffer, 0, iRead);
 
 						}
@@ -765,8 +762,7 @@ namespace LiquidNotify
 			// Invoke ourselves on the main thread
 			if (comboEvents.InvokeRequired)
 			{
-				UpdateCallback UpdateCB = new UpdateCallback(UpdateComboBox);
-				Invoke(UpdateCB, new object[]{} );
+				Invoke(new UpdateCallback(UpdateComboBox));
 				return;
 			}
 
@@ -789,8 +785,7 @@ namespace LiquidNotify
 			}
 
 			// Adapter sorts the combo's items in place using the events' own comparison.
-			ArrayList a = ArrayList.Adapter(comboEvents.Items);
-			a.Sort();
+			ArrayList.Adapter(comboEvents.Items).Sort();
 
 			groupEvent.Text = "&Events (" + comboEvents.Items.Count + ")";
 
@@ -942,10 +937,9 @@ namespace LiquidNotify
 
 		private void Form1_Resize(object sender, System.EventArgs e)
 		{
-			Form1 f = (Form1) sender;
-			if (f.WindowState == FormWindowState.Minimized)
+			if (WindowState == FormWindowState.Minimized)
 			{
-				f.ShowInTaskbar = false;
+				ShowInTaskbar = false;
 				notifyIcon1.Visible = true;
 
 				int window_style = GetWindowLong(this.Handle, GWL_EXSTYLE);
@@ -954,7 +948,7 @@ namespace LiquidNotify
 				SetWindowLong(this.Handle, GWL_EXSTYLE, window_style | WS_EX_TOOLWINDOW);
 				
 			}
-			else if (f.WindowState == FormWindowState.Normal)
+			else if (WindowState == FormWindowState.Normal)
 			{
 				restoreWindow();
 			}
@@ -1094,9 +1088,8 @@ namespace LiquidNotify
 		
 			if (MsgNotify != "")
 			{
-				MessageBoxCallback MsgBoxCB = new MessageBoxCallback(ShowMessageBox);
 				// This runs on the monitor thread, so the message box is shown through Invoke.
-				this.Invoke(MsgBoxCB, new Object[]{MsgNotify});
+				this.Invoke(new MessageBoxCallback(ShowMessageBox), new Object[]{MsgNotify});
 			}
 
 		}
@@ -1125,10 +1118,8 @@ namespace LiquidNotify
 					}
 
 				 	// Setup time, because first "x minutes" should be > x minutes
-					DateTime firstTime = DateTime.Now;
-					firstTime = firstTime.AddMinutes(LiquidSettings.numMinutesOne);
-					DateTime secondTime = DateTime.Now;
-					secondTime = secondTime.AddMinutes(LiquidSettings.numMinutesTwo);
+					DateTime firstTime = DateTime.Now.AddMinutes(LiquidSettings.numMinutesOne);
+					DateTime secondTime = DateTime.Now.AddMinutes(LiquidSettings.numMinutesTwo);
 
 					// Determine the next soonest event
 					long lowestDate = long.MaxValue;

@@ -69,9 +69,8 @@ namespace LiquidNotify
 
 
 
-        public void setDescription(String nd) {
-            nd = nd.Trim();
-            Description = nd;
+        public void setDescription(String description) {
+            Description = description.Trim();
         }
 
         public override string ToString()
