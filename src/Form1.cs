@@ -92,7 +92,7 @@ namespace LiquidNotify
 					// Width, height and location are only present when the saved state was 0; a
 					// minimized window writes just the state.
 					int windowState = (int)bf.Deserialize(fs);
-					if (windowState == 0) // WindowState == FormWindowState.Normal
+					if (windowState == (int)FormWindowState.Normal)
 					{
 						width = (int) bf.Deserialize(fs);
 						height = (int) bf.Deserialize(fs);
@@ -882,14 +882,14 @@ namespace LiquidNotify
 				// Serialize window state
 				if (WindowState != FormWindowState.Minimized)
 				{
-					bf.Serialize(fs, 0); /* 0 == FormWindowState.Normal */
+					bf.Serialize(fs, (int)FormWindowState.Normal);
 					bf.Serialize(fs, this.Width);
 					bf.Serialize(fs, this.Height);
 					bf.Serialize(fs, Location);
 				}
 				else
 				{
-					bf.Serialize(fs, 1);
+					bf.Serialize(fs, (int)FormWindowState.Minimized);
 				}
 			}
 			catch (SerializationException ex)
