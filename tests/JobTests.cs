@@ -10,7 +10,7 @@ using System.Windows.Forms;
 using LiquidNotify;
 using Xunit;
 
-// One test a job of ../shared/JOBS.md, through Form1 as the program builds it
+// One test for each job of the program, through Form1 as the program builds it
 public class JobTests
 {
 	static readonly Type Program = typeof(Form1).Assembly.GetType("LiquidNotify.Program");
